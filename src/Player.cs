@@ -174,7 +174,7 @@ namespace OctogenarianVIP
 
             // A negative stick X faces left. Zero keeps the last facing, so letting go of the
             // stick doesn't snap the sprite back to the right.
-            if (direction.X < 0 || (direction.X == 0 && oldFlip))
+            if (movement.X < 0 || (movement.X == 0 && oldFlip))
             {
                 flip = true;
             }
@@ -243,11 +243,11 @@ namespace OctogenarianVIP
             //check for pressing Back button on gamepad or pressing c to toggle HUD
             if ((currState.Buttons.Back == ButtonState.Pressed && prevState.Buttons.Back == ButtonState.Released) || (keyPresses.Contains(Keys.C) && !prevKb.GetPressedKeys().Contains(Keys.C)))
             {
-                this.hud.toggleHud();
+                this.level.toggleHud();
             }
 
             //update stick location every frame in start so we can ignore null checks
-            this.direction = currState.ThumbSticks.Left;
+            this.movement = currState.ThumbSticks.Left;
             // Saved last, so next frame's press checks compare against this frame's input.
             prevState = currState;
             prevKb = currKb;

@@ -52,6 +52,7 @@ namespace OctogenarianVIP
         private bool oldFlip;
 
         // General properties.
+        protected Level g;
         protected Collideable owner;
         protected string name;
         protected float moveSpeed;
