@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+
+namespace OctogenarianVIP.Tests
+{
+    /// <summary>
+    /// Real input for the game's own GamePad and Keyboard reads: an SDL virtual controller that
+    /// MonoGame opens as player one, and keys handed to MonoGame as its SDL key events hand them.
+    /// </summary>
+    static class TestInput
+    {
+        const string SDL = "libSDL2-2.0.so.0";
+
+        [DllImport(SDL)]
+        static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
+
+        [DllImport(SDL)]
+        static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+
+        [DllImport(SDL)]
+        static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+
+        [DllImport(SDL)]
+        static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+
+        [DllImport(SDL)]
+        static extern void SDL_JoystickUpdate();
+
+        // SDL_GameControllerButton order.
+        static readonly Buttons[] buttonOrder =
+        {
+            Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start,
+        };
+
+        static IntPtr joystick;
+
+        /// <summary>
+        /// Sets player one's pad: the left stick (Y up is positive, as MonoGame reports it) and the
+        /// buttons held down; every other button is released.
+        /// </summary>
+        public static void Pad(Vector2 leftStick, params Buttons[] held)
+        {
+            if (joystick == IntPtr.Zero)
+            {
+                int deviceIndex = SDL_JoystickAttachVirtual(1, 6, 15, 0);
+                joystick = SDL_JoystickOpen(deviceIndex);
+                typeof(GamePad).GetMethod("AddDevice", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { deviceIndex });
+            }
+            SDL_JoystickSetVirtualAxis(joystick, 0, (short)(leftStick.X * short.MaxValue));
+            SDL_JoystickSetVirtualAxis(joystick, 1, (short)(-leftStick.Y * short.MaxValue));
+            for (int i = 0; i < buttonOrder.Length; i++)
+                SDL_JoystickSetVirtualButton(joystick, i, (byte)(Array.IndexOf(held, buttonOrder[i]) >= 0 ? 1 : 0));
+            SDL_JoystickUpdate();
+        }
+
+        /// <summary>
+        /// Sets the keys held down on the keyboard.
+        /// </summary>
+        public static void Keys(params Keys[] held)
+        {
+            typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { new List<Keys>(held) });
+        }
+    }
+}
