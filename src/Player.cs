@@ -124,6 +124,8 @@ namespace OctogenarianVIP
         /// </summary>
         public void Update(GameTime gameTime, Rectangle screenRect, Level level)
         {
+            // UpdateInput reaches the level before base.Update sets it.
+            this.level = level;
             // Cut scenes run without player input.
             if (!level.IsCutScene)
                 UpdateInput();

@@ -126,6 +126,9 @@ namespace OctogenarianVIP
             this.animHit = projtemp.hit.getSprite(Game.Content);
 
             this.currAnim = animIdle;
+            // The first platform test compares with the bottom at the throw.
+            UpdateBounds(level.LevelViewBounds);
+            this.previousBottom = Bounds.Bottom;
         }
 
         /// <summary>

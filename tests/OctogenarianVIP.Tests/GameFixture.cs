@@ -45,16 +45,18 @@ namespace OctogenarianVIP.Tests
         }
 
         /// <summary>
-        /// Updates and draws the screens for the given number of frames.
+        /// Updates the screens for the given number of frames, and draws them unless told not to
+        /// (drawing is slow under Xvfb).
         /// </summary>
-        internal void Frames(int count)
+        internal void Frames(int count, bool draw = true)
         {
             for (int i = 0; i < count; i++)
             {
                 total += FrameTime;
                 GameTime time = new GameTime(total, FrameTime);
                 Screens.Update(time);
-                Screens.Draw(time);
+                if (draw)
+                    Screens.Draw(time);
             }
         }
 
