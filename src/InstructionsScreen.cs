@@ -52,14 +52,10 @@ namespace OctogenarianVIP
 
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 4 / 5);
 
-            // The text is scaled down when it is taller than nine tenths of the screen.
-            Vector2 textSize = font.MeasureString(instructions);
-            float scale = Math.Min(1f, viewport.Height * 0.9f / textSize.Y);
-            Vector2 textPosition = (viewportSize - textSize * scale) / 2f;
+            Vector2 textPosition = (viewportSize - font.MeasureString(instructions)) / 2f;
 
             spriteBatch.Begin();
-            spriteBatch.DrawString(font, instructions, textPosition, Color.White * TransitionAlpha, 0f,
-                Vector2.Zero, scale, SpriteEffects.None, 0f);
+            spriteBatch.DrawString(font, instructions, textPosition, Color.White * TransitionAlpha);
             spriteBatch.End();
         }
     }
