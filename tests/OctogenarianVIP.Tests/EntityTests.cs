@@ -17,24 +17,11 @@ namespace OctogenarianVIP.Tests
     public class EntityTests
     {
         private readonly GameFixture fixture;
-        private static TimeSpan total;
 
         public EntityTests(GameFixture fixture)
         {
             this.fixture = fixture;
             fixture.Reset();
-        }
-
-        private static GameTime Frame()
-        {
-            total += GameFixture.FrameTime;
-            return new GameTime(total, GameFixture.FrameTime);
-        }
-
-        private static void Run(Level level, int frames)
-        {
-            for (int i = 0; i < frames; i++)
-                level.Update(Frame());
         }
 
         /// <summary>
@@ -53,10 +40,10 @@ namespace OctogenarianVIP.Tests
             player.Position = new Vector2(80, 100);
             level.granny.Position = new Vector2(300, 0);
 
-            Run(level, 60);
+            fixture.Run(level, 60);
             Assert.Equal(new Vector2(80, 640 - 144), player.Position);
             Assert.Equal(new Vector2(300, 640 - 162), level.granny.Position);
-            Run(level, 5);
+            fixture.Run(level, 5);
             Assert.Equal(new Vector2(80, 640 - 144), player.Position);
             Assert.Equal(0, player.Velocity.Y);
         }
@@ -70,9 +57,9 @@ namespace OctogenarianVIP.Tests
             try
             {
                 TestInput.Pad(new Vector2(1, 0));
-                Run(level, 10);
+                fixture.Run(level, 10);
                 Assert.InRange(player.Position.X, 1020, 1170);
-                Run(level, 50);
+                fixture.Run(level, 50);
             }
             finally
             {
@@ -86,9 +73,9 @@ namespace OctogenarianVIP.Tests
         {
             Level level = Quiet();
             Player player = level.PlayerList[0];
-            Run(level, 1);
+            fixture.Run(level, 1);
             player.Position = new Vector2(860, 640 - 144);
-            Run(level, 2);
+            fixture.Run(level, 2);
             float highest = player.Position.Y;
             try
             {
@@ -98,7 +85,7 @@ namespace OctogenarianVIP.Tests
                         TestInput.Pad(Vector2.Zero, Buttons.A);
                     else
                         TestInput.Pad(Vector2.Zero);
-                    Run(level, 1);
+                    fixture.Run(level, 1);
                     highest = Math.Min(highest, player.Position.Y);
                 }
             }
@@ -119,13 +106,13 @@ namespace OctogenarianVIP.Tests
             player.ApplyAttack(30);
             player.ApplyAttack(30);
             Assert.Equal(70, player.Health);
-            Run(level, 61);
+            fixture.Run(level, 61);
             player.ApplyAttack(30);
             Assert.Equal(40, player.Health);
 
-            Run(level, 61);
+            fixture.Run(level, 61);
             player.ApplyAttack(1000);
-            Run(level, 1);
+            fixture.Run(level, 1);
             Assert.Equal(0, player.Health);
             Assert.False(player.isAlive);
         }
@@ -140,7 +127,7 @@ namespace OctogenarianVIP.Tests
             try
             {
                 TestInput.Pad(Vector2.Zero, Buttons.X);
-                Run(level, 1);
+                fixture.Run(level, 1);
                 Assert.Same(one, granny.Leader);
                 Assert.Equal(GrannyStatus.FOLLOW, granny.Status);
                 Assert.True(granny.beckon(level.PlayerList[1]));
@@ -148,11 +135,11 @@ namespace OctogenarianVIP.Tests
 
                 one.Position = new Vector2(granny.Position.X + 700, one.Position.Y);
                 TestInput.Pad(Vector2.Zero);
-                Run(level, 1);
+                fixture.Run(level, 1);
                 Assert.Equal(GrannyStatus.LOST, granny.Status);
 
                 TestInput.Pad(Vector2.Zero, Buttons.X);
-                Run(level, 1);
+                fixture.Run(level, 1);
                 Assert.Null(granny.Leader);
                 Assert.Equal(GrannyStatus.IDLE, granny.Status);
             }
@@ -163,7 +150,7 @@ namespace OctogenarianVIP.Tests
             }
 
             granny.ApplyAttack(1000);
-            Run(level, 1);
+            fixture.Run(level, 1);
             Assert.Equal(GrannyStatus.DEAD, granny.Status);
             Assert.False(granny.isAlive);
         }
@@ -178,7 +165,7 @@ namespace OctogenarianVIP.Tests
             far.Position = new Vector2(250, 640 - 144);
             near.Position = new Vector2(650, 640 - 144);
             level.granny.Position = new Vector2(1100, 640 - 162);
-            Run(level, 1);
+            fixture.Run(level, 1);
             EnemyTemplate template = fixture.Game.EnemyTemplates["Basic"];
             Enemy enemy = new Enemy(fixture.Game, new Vector2(500, 640 - 128), 40, 0, template);
             enemy.setTemplate(template);
@@ -190,17 +177,17 @@ namespace OctogenarianVIP.Tests
             Assert.Same(level.granny, enemy.GetTarget());
 
             enemy.Position = new Vector2(500, 640 - 128);
-            enemy.Update(Frame(), level.LevelViewBounds, level);
+            enemy.Update(fixture.NextFrame(), level.LevelViewBounds, level);
             Assert.Equal(enemy.THROW_COOLDOWN_CONST, enemy.throwCooldown);
             double frames = enemy.THROW_COOLDOWN_CONST.Ticks / (double)GameFixture.FrameTime.Ticks;
             for (int i = 0; i < Math.Ceiling(frames); i++)
             {
-                level.Update(Frame());
-                enemy.Update(Frame(), level.LevelViewBounds, level);
+                level.Update(fixture.NextFrame());
+                enemy.Update(fixture.NextFrame(), level.LevelViewBounds, level);
                 Assert.True(enemy.throwCooldown < enemy.THROW_COOLDOWN_CONST);
             }
             Assert.True(near.Health < 100, "the thrown projectile hit the nearest player");
-            enemy.Update(Frame(), level.LevelViewBounds, level);
+            enemy.Update(fixture.NextFrame(), level.LevelViewBounds, level);
             Assert.Equal(enemy.THROW_COOLDOWN_CONST, enemy.throwCooldown);
         }
 
@@ -219,17 +206,17 @@ namespace OctogenarianVIP.Tests
             underPlatform.Throw(new Vector2(1, 0));
             level.AddEnemyProjectile(underPlatform);
 
-            Run(level, 1);
+            fixture.Run(level, 1);
             Assert.NotEqual(Vector2.Zero, underPlatform.Velocity);
             for (int i = 0; i < 60 && projectile.Velocity != Vector2.Zero; i++)
-                Run(level, 1);
+                fixture.Run(level, 1);
             Vector2 stopped = projectile.Position;
             Assert.Equal(Vector2.Zero, projectile.Velocity);
             Assert.InRange(stopped.X, 1280 - 24, 1279);
-            Run(level, 55);
+            fixture.Run(level, 55);
             Assert.Equal(stopped, projectile.Position);
             Assert.False(projectile.Finished);
-            Run(level, 10);
+            fixture.Run(level, 10);
             Assert.True(projectile.Finished);
         }
 
@@ -244,7 +231,7 @@ namespace OctogenarianVIP.Tests
             {
                 device.SetRenderTarget(target);
                 spriteBatch.Begin();
-                level.Draw(Frame());
+                level.Draw(fixture.NextFrame());
                 spriteBatch.End();
                 device.SetRenderTarget(null);
                 Color[] pixels = new Color[300 * 100];
@@ -261,11 +248,11 @@ namespace OctogenarianVIP.Tests
             try
             {
                 TestInput.Pad(Vector2.Zero, Buttons.Back);
-                Run(level, 2);
+                fixture.Run(level, 2);
                 Assert.Equal(0, MinimapPixels(level));
                 TestInput.Pad(Vector2.Zero);
                 TestInput.Keys(Keys.C);
-                Run(level, 2);
+                fixture.Run(level, 2);
                 Assert.True(MinimapPixels(level) > 1000);
             }
             finally

@@ -52,12 +52,29 @@ namespace OctogenarianVIP.Tests
         {
             for (int i = 0; i < count; i++)
             {
-                total += FrameTime;
-                GameTime time = new GameTime(total, FrameTime);
+                GameTime time = NextFrame();
                 Screens.Update(time);
                 if (draw)
                     Screens.Draw(time);
             }
+        }
+
+        /// <summary>
+        /// The time of the next 1/60 s frame.
+        /// </summary>
+        internal GameTime NextFrame()
+        {
+            total += FrameTime;
+            return new GameTime(total, FrameTime);
+        }
+
+        /// <summary>
+        /// Updates a level for the given number of frames.
+        /// </summary>
+        internal void Run(Level level, int count)
+        {
+            for (int i = 0; i < count; i++)
+                level.Update(NextFrame());
         }
 
         internal T Top<T>() where T : GameScreen

@@ -10,17 +10,9 @@ namespace OctogenarianVIP.Tests
     public class MusicTests
     {
         private readonly GameFixture fixture;
-        private TimeSpan total;
-
         public MusicTests(GameFixture fixture)
         {
             this.fixture = fixture;
-        }
-
-        private void Frame(Level level)
-        {
-            total += GameFixture.FrameTime;
-            level.Update(new GameTime(total, GameFixture.FrameTime));
         }
 
         [Fact]
@@ -33,7 +25,7 @@ namespace OctogenarianVIP.Tests
 
             // level_01 names oldschool.
             Level level = game.LoadLevel(0);
-            Frame(level);
+            fixture.Run(level, 1);
             Song song = MediaPlayer.Queue.ActiveSong;
             Assert.Equal("oldschool", song.Name);
             Assert.True(MediaPlayer.IsRepeating);
@@ -41,14 +33,13 @@ namespace OctogenarianVIP.Tests
             // Asked for again every frame, the playing song is left alone: playing it anew would
             // also set IsRepeating back.
             MediaPlayer.IsRepeating = false;
-            Frame(level);
-            Frame(level);
+            fixture.Run(level, 2);
             Assert.Same(song, MediaPlayer.Queue.ActiveSong);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
             Assert.False(MediaPlayer.IsRepeating);
 
             // level_02 names no song.
-            Frame(game.LoadLevel(1));
+            fixture.Run(game.LoadLevel(1), 1);
             Assert.Equal("blackbox", MediaPlayer.Queue.ActiveSong.Name);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
         }
@@ -60,19 +51,19 @@ namespace OctogenarianVIP.Tests
             OctogenarianVIPGame game = fixture.Game;
 
             Level level = game.LoadLevel(0);
-            Frame(level);
+            fixture.Run(level, 1);
             Point exit = level.exitTilePoint;
             level.granny.Position = new Vector2(exit.X * Tile.Width,
                 (exit.Y + 1) * Tile.Height - level.granny.Bounds.Height);
-            Frame(level);
+            fixture.Run(level, 1);
             Assert.True(level.WinningDuh);
             Assert.Equal("todaythentomorrow", MediaPlayer.Queue.ActiveSong.Name);
             Assert.False(MediaPlayer.IsRepeating);
 
             level = game.LoadLevel(0);
-            Frame(level);
+            fixture.Run(level, 1);
             level.granny.damage(level.granny.Health);
-            Frame(level);
+            fixture.Run(level, 1);
             Assert.False(level.WinningDuh);
             Assert.Equal("thewire", MediaPlayer.Queue.ActiveSong.Name);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using OctogenarianVIP;
 using Xunit;
+using static OctogenarianVIP.Tests.InputStates;
 
 namespace OctogenarianVIP.Tests
 {
@@ -22,25 +23,7 @@ namespace OctogenarianVIP.Tests
             this.fixture = fixture;
         }
 
-        /// <summary>
-        /// Player one's pad with the button pressed this frame.
-        /// </summary>
-        private static InputState Press(Buttons button)
-        {
-            InputState input = new InputState();
-            input.CurrentGamePadStates[0] = new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(),
-                new GamePadButtons(button), new GamePadDPad());
-            return input;
-        }
-
-        private static InputState PressKey(Keys key)
-        {
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[0] = new KeyboardState(key);
-            return input;
-        }
-
-        private void Input(InputState input)
+        private void HandleInput(InputState input)
         {
             fixture.Screens.GetScreens().Last().HandleInput(input);
         }
@@ -51,8 +34,8 @@ namespace OctogenarianVIP.Tests
         private void Choose(int entry)
         {
             while (fixture.Top<MenuScreen>().SelectedEntry != entry)
-                Input(Press(Buttons.DPadDown));
-            Input(Press(Buttons.A));
+                HandleInput(Press(PlayerIndex.One, Buttons.DPadDown));
+            HandleInput(Press(PlayerIndex.One, Buttons.A));
         }
 
         /// <summary>
@@ -120,7 +103,7 @@ namespace OctogenarianVIP.Tests
             fixture.Screens.AddScreen(new IntroScreen(), null);
             fixture.Frames(1);
 
-            Input(PressKey(Keys.Enter));
+            HandleInput(Input(null, Keys.Enter));
             Settle();
             AssertMenu();
 
@@ -139,14 +122,14 @@ namespace OctogenarianVIP.Tests
             // Play Game, Buy the Game, How to play, Credits, Exit.
             Choose(2);
             Assert.IsType<InstructionsScreen>(fixture.Top<GameScreen>());
-            Input(Press(Buttons.B));
+            HandleInput(Press(PlayerIndex.One, Buttons.B));
             Settle();
             AssertMenu();
 
             Choose(3);
             Settle();
             Assert.Equal(new[] { typeof(CreditsScreen) }, ScreenTypes());
-            Input(Press(Buttons.B));
+            HandleInput(Press(PlayerIndex.One, Buttons.B));
             Settle();
             AssertMenu();
         }
@@ -163,7 +146,7 @@ namespace OctogenarianVIP.Tests
 
             // Bought while the menu is up: the entry stays, and now says the game is already bought.
             Guide.IsTrialMode = false;
-            Assert.Contains("Guide message box: Huh?", GuideOutput(() => Input(Press(Buttons.A))));
+            Assert.Contains("Guide message box: Huh?", GuideOutput(() => HandleInput(Press(PlayerIndex.One, Buttons.A))));
             Assert.DoesNotContain(new MainMenuScreen().MenuEntries, e => e.Text.StartsWith("Buy"));
         }
 
@@ -222,15 +205,15 @@ namespace OctogenarianVIP.Tests
             GameplayScreen first = fixture.Top<GameplayScreen>();
 
             // Resume Game, What is going on?!, Restart Level, Quit Game.
-            Input(PressKey(Keys.Escape));
+            HandleInput(Input(null, Keys.Escape));
             Assert.IsType<PauseMenuScreen>(fixture.Top<GameScreen>());
             Choose(1);
             Assert.IsType<InstructionsScreen>(fixture.Top<GameScreen>());
-            Input(Press(Buttons.B));
+            HandleInput(Press(PlayerIndex.One, Buttons.B));
             Settle();
             Assert.IsType<PauseMenuScreen>(fixture.Top<GameScreen>());
             Choose(2);
-            Input(Press(Buttons.A));
+            HandleInput(Press(PlayerIndex.One, Buttons.A));
             Settle();
             GameplayScreen restarted = fixture.Top<GameplayScreen>();
             Assert.NotSame(first, restarted);
@@ -238,7 +221,7 @@ namespace OctogenarianVIP.Tests
             Assert.Equal("Sunday Stroll", restarted.Level.title);
 
             // The level stands still while paused: granny's death is not acted on.
-            Input(Press(Buttons.Start));
+            HandleInput(Press(PlayerIndex.One, Buttons.Start));
             restarted.Level.granny.damage(10000);
             fixture.Frames(200, false);
             Assert.False(restarted.Level.LevelFinished);
@@ -246,9 +229,9 @@ namespace OctogenarianVIP.Tests
             Settle();
             Assert.Same(restarted, fixture.Top<GameplayScreen>());
 
-            Input(Press(Buttons.Start));
+            HandleInput(Press(PlayerIndex.One, Buttons.Start));
             Choose(3);
-            Input(Press(Buttons.A));
+            HandleInput(Press(PlayerIndex.One, Buttons.A));
             Settle();
             AssertMenu();
         }
@@ -269,7 +252,7 @@ namespace OctogenarianVIP.Tests
                 ScreenTypes());
 
             // No gamer is signed in, so accepting opens no marketplace and leaves the menu.
-            Input(Press(Buttons.A));
+            HandleInput(Press(PlayerIndex.One, Buttons.A));
             Settle();
             AssertMenu();
         }
@@ -289,15 +272,15 @@ namespace OctogenarianVIP.Tests
             Assert.Equal(0, fixture.Game.CurrentLevel);
 
             // Cancel does nothing until the 10 s countdown has run out.
-            Input(Press(Buttons.B));
+            HandleInput(Press(PlayerIndex.One, Buttons.B));
             fixture.Frames(1);
             Assert.Equal(new[] { typeof(EndGameScreen) }, ScreenTypes());
             fixture.Frames(10 * 60, false);
-            Input(Press(Buttons.B));
+            HandleInput(Press(PlayerIndex.One, Buttons.B));
             Settle();
             Assert.Equal(new[] { typeof(CreditsScreen) }, ScreenTypes());
 
-            Input(Press(Buttons.A));
+            HandleInput(Press(PlayerIndex.One, Buttons.A));
             Settle();
             AssertMenu();
         }

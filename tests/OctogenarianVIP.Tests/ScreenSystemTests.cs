@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using OctogenarianVIP;
 using Xunit;
+using static OctogenarianVIP.Tests.InputStates;
 
 namespace OctogenarianVIP.Tests
 {
@@ -17,35 +18,6 @@ namespace OctogenarianVIP.Tests
         public ScreenSystemTests(GameFixture fixture)
         {
             this.fixture = fixture;
-        }
-
-        /// <summary>
-        /// A connected pad holding the given buttons (and the left stick, when given).
-        /// </summary>
-        static GamePadState Pad(Vector2 leftStick, params Buttons[] held)
-        {
-            return new GamePadState(new GamePadThumbSticks(leftStick, Vector2.Zero), new GamePadTriggers(),
-                new GamePadButtons(held.Aggregate((Buttons)0, (all, b) => all | b)), new GamePadDPad());
-        }
-
-        /// <summary>
-        /// One frame's input: the pads of players One to Four (default: not connected), and the
-        /// keys player One has down; nothing was down the frame before.
-        /// </summary>
-        static InputState Input(GamePadState[] pads = null, params Keys[] keys)
-        {
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[0] = new KeyboardState(keys);
-            for (int i = 0; pads != null && i < pads.Length; i++)
-                input.CurrentGamePadStates[i] = pads[i];
-            return input;
-        }
-
-        static InputState Press(PlayerIndex player, params Buttons[] held)
-        {
-            GamePadState[] pads = new GamePadState[4];
-            pads[(int)player] = Pad(Vector2.Zero, held);
-            return Input(pads);
         }
 
         MainMenuScreen AddMainMenu()

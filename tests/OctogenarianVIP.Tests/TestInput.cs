@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
@@ -65,6 +66,41 @@ namespace OctogenarianVIP.Tests
         {
             typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, new object[] { new List<Keys>(held) });
+        }
+    }
+
+    /// <summary>
+    /// Input handed straight to a screen's HandleInput: states built for one frame.
+    /// </summary>
+    static class InputStates
+    {
+        /// <summary>
+        /// A connected pad holding the given buttons (and the left stick, when given).
+        /// </summary>
+        internal static GamePadState Pad(Vector2 leftStick, params Buttons[] held)
+        {
+            return new GamePadState(new GamePadThumbSticks(leftStick, Vector2.Zero), new GamePadTriggers(),
+                new GamePadButtons(held.Aggregate((Buttons)0, (all, b) => all | b)), new GamePadDPad());
+        }
+
+        /// <summary>
+        /// One frame's input: the pads of players One to Four (default: not connected), and the
+        /// keys player One has down; nothing was down the frame before.
+        /// </summary>
+        internal static InputState Input(GamePadState[] pads = null, params Keys[] keys)
+        {
+            InputState input = new InputState();
+            input.CurrentKeyboardStates[0] = new KeyboardState(keys);
+            for (int i = 0; pads != null && i < pads.Length; i++)
+                input.CurrentGamePadStates[i] = pads[i];
+            return input;
+        }
+
+        internal static InputState Press(PlayerIndex player, params Buttons[] held)
+        {
+            GamePadState[] pads = new GamePadState[4];
+            pads[(int)player] = Pad(Vector2.Zero, held);
+            return Input(pads);
         }
     }
 }
