@@ -91,7 +91,7 @@ namespace OctogenarianVIP
         public int Frame
         {
             get { return iCurrentFrame; }
-            set { iCurrentFrame = (int)MathHelper.Clamp(value, 0, iFrameCount); }
+            set { iCurrentFrame = (int)MathHelper.Clamp(value, 0, iFrameCount - 1); }
         }
 
         /// <summary>

@@ -61,6 +61,7 @@ namespace OctogenarianVIP
         /// </summary>
         public override void UnloadContent()
         {
+            content.Unload();
         }
         #endregion
 

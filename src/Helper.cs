@@ -57,8 +57,8 @@ namespace OctogenarianVIP
         public static Dictionary<Collideable, Collideable> findCollisions(List<Collideable> list1,
             List<Collideable> list2)
         {
-            // Each collider from the first list may appear only once as a key, so Add throws if it
-            // hits a second item in the second list.
+            // Each collider from the first list appears once as a key, with the last item it hits in
+            // the second list.
             Dictionary<Collideable, Collideable> colliders = new Dictionary<Collideable, Collideable>();
             for(int i = 0; i < list1.Count; i++)
             {
@@ -68,7 +68,7 @@ namespace OctogenarianVIP
                     // costing Count1 times Count2 tests.
                     if (collides(list1.ElementAt(i), list2.ElementAt(j)))
                     {
-                        colliders.Add(list1.ElementAt(i), list2.ElementAt(j));
+                        colliders[list1.ElementAt(i)] = list2.ElementAt(j);
                     }
                 }
             }

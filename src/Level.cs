@@ -386,9 +386,9 @@ namespace OctogenarianVIP
         {
             // Must run after LoadTiles, since enemy positions are scaled by Tile.Width and
             // Tile.Height, which LoadTiles sets.
-            Stream fileStream = TitleContainer.OpenStream(DIR_ENEMY_LAYOUTS + enemyLayoutFile + ".xml");
+            using Stream fileStream = TitleContainer.OpenStream(DIR_ENEMY_LAYOUTS + enemyLayoutFile + ".xml");
 
-            XmlReader reader = XmlReader.Create(fileStream);
+            using XmlReader reader = XmlReader.Create(fileStream);
 
             while (reader.Read())
             {
@@ -868,16 +868,19 @@ namespace OctogenarianVIP
 
                     foreach (Projectile proj in enemyProjList)
                     {
-                        // A projectile touching this player is not checked against granny in the
-                        // same pass. Granny is only hit by projectiles no player is touching.
                         if (Helper.collides(p, proj))
                         {
                             p.ApplyAttack(proj.strength);
                         }
-                        else if (Helper.collides(granny, proj))
-                        {
-                            granny.ApplyAttack(proj.strength);
-                        }
+                    }
+                }
+
+                // Granny is hit once a frame, and only by projectiles no player is touching.
+                foreach (Projectile proj in enemyProjList)
+                {
+                    if (Helper.collides(granny, proj) && !playerList.Exists(p => Helper.collides(p, proj)))
+                    {
+                        granny.ApplyAttack(proj.strength);
                     }
                 }
 

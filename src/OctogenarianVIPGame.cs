@@ -541,6 +541,11 @@ namespace OctogenarianVIP
                                         //reading in name
                                         name = statReader.GetAttribute("name");
 
+                                        // each enemy starts from the base stats, not from the enemy before it
+                                        health = 0; energy = 0; strength = 1; jumppower = -1; speed = 1; maxspeed = 1; weaponName = "";
+                                        projectile = new ProjectileTemplate();
+                                        idleSprite = attackSprite = damageSprite = runSprite = jumpSprite = new SpriteTemplate();
+
                                         //creating subreader for the enemy subtree
                                         XmlReader enemyReader = statReader.ReadSubtree();
 
@@ -676,6 +681,10 @@ namespace OctogenarianVIP
 
                                         //reading in name
                                         name = statReader.GetAttribute("name");
+
+                                        // each projectile starts from the base stats, not from the projectile before it
+                                        speed = 0; maxspeed = 0; strength = 0;
+                                        idleSprite = flyingSprite = hitSprite = new SpriteTemplate();
 
                                         //creating subreader for the projectile subtree
                                         XmlReader projectileReader = statReader.ReadSubtree();

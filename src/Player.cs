@@ -92,8 +92,8 @@ namespace OctogenarianVIP
             
             // Seeding the previous states keeps a button already held at spawn from counting as a
             // fresh press on the first frame.
-            prevState = GamePad.GetState(playerIndex);
-            prevKb = Keyboard.GetState(playerIndex);
+            prevState = GamePad.GetState(this.playerIndex);
+            prevKb = Keyboard.GetState(this.playerIndex);
         }
         #endregion
 

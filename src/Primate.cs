@@ -370,9 +370,9 @@ namespace OctogenarianVIP
             int bottom = (int)Math.Ceiling(((float)
                 (Bounds.Bottom + level.LevelViewBounds.Top)
                 / Tile.Height)) + 1;
-            // onGround is cleared first, so it is true afterwards only if some tile, not the level
-            // floor, was landed on this pass.
-            onGround = false;
+            // onGround starts from the level floor, so it is true afterwards if the character stands
+            // on the floor or some tile was landed on this pass.
+            onGround = position.Y + Bounds.Height >= level.LevelBounds.Bottom;
 
             for (int y = top; y <= bottom; y++)
             {

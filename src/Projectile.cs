@@ -158,6 +158,8 @@ namespace OctogenarianVIP
             }
             else if (isThrown)
             {
+                // A stopped projectile no longer moves, so its animation goes back to idle.
+                previousPosition = position;
                 // Finished is set on the update after the timer goes negative, not the one that
                 // reaches it.
                 if (flickerOut.TotalMilliseconds >= 0)
@@ -187,6 +189,8 @@ namespace OctogenarianVIP
             isThrown = true;
             // Resetting the flags lets the same projectile be thrown again after landing.
             hasHit = false;
+            isFinished = false;
+            flickerOut = new TimeSpan(0, 0, 0, 0, 1000);
         }
         
         public override void Draw(GameTime gameTime)

@@ -87,9 +87,9 @@ namespace OctogenarianVIP
         private void UpdateValueRect()
         {
             double ratio = (double)(currValue - minValue) / (double)(maxValue - minValue);
-            // Example: min 0, max 100, current 50, width 100, height 10 gives a 46x6 bar at (x+2,
+            // Example: min 0, max 100, current 50, width 100, height 10 gives a 48x6 bar at (x+2,
             // y+2).
-            this.currMeter = new Rectangle(this.xPos + 2, this.yPos + 2, (int)(ratio * this.width) - 4, this.height - 4);
+            this.currMeter = new Rectangle(this.xPos + 2, this.yPos + 2, (int)(ratio * (this.width - 4)), this.height - 4);
         }
 
         /// <summary>

@@ -46,6 +46,21 @@ namespace OctogenarianVIP.Tests
             fixture.Run(level, 5);
             Assert.Equal(new Vector2(80, 640 - 144), player.Position);
             Assert.Equal(0, player.Velocity.Y);
+
+            // With the floor tiles under him gone he lands on the level floor, and jumps from it.
+            level.TileGrid[1, 8] = level.TileGrid[2, 8] = new Tile(null, TileCollision.Passable);
+            fixture.Run(level, 30);
+            Assert.Equal(new Vector2(80, 720 - 144), player.Position);
+            try
+            {
+                TestInput.Pad(Vector2.Zero, Buttons.A);
+                fixture.Run(level, 5);
+            }
+            finally
+            {
+                TestInput.Pad(Vector2.Zero);
+            }
+            Assert.True(player.Position.Y < 720 - 144, "the jump left the level floor");
         }
 
         [Fact]
@@ -155,17 +170,26 @@ namespace OctogenarianVIP.Tests
             Assert.False(granny.isAlive);
         }
 
-        [Fact]
-        public void AnEnemyTargetsTheNearestAndThrowsOnItsCooldown()
+        /// <summary>
+        /// level_00 with players one and two and granny standing on the floor at the given X.
+        /// </summary>
+        private Level TwoPlayers(int one, int two, int granny)
         {
             fixture.Game.PlayerIndexList = new List<PlayerIndex> { PlayerIndex.One, PlayerIndex.Two };
             Level level = Quiet();
             fixture.Game.PlayerIndexList = new List<PlayerIndex> { PlayerIndex.One };
-            Player far = level.PlayerList[0], near = level.PlayerList[1];
-            far.Position = new Vector2(250, 640 - 144);
-            near.Position = new Vector2(650, 640 - 144);
-            level.granny.Position = new Vector2(1100, 640 - 162);
+            level.PlayerList[0].Position = new Vector2(one, 640 - 144);
+            level.PlayerList[1].Position = new Vector2(two, 640 - 144);
+            level.granny.Position = new Vector2(granny, 640 - 162);
             fixture.Run(level, 1);
+            return level;
+        }
+
+        [Fact]
+        public void AnEnemyTargetsTheNearestAndThrowsOnItsCooldown()
+        {
+            Level level = TwoPlayers(250, 650, 1100);
+            Player near = level.PlayerList[1];
             EnemyTemplate template = fixture.Game.EnemyTemplates["Basic"];
             Enemy enemy = new Enemy(fixture.Game, new Vector2(500, 640 - 128), 40, 0, template);
             enemy.setTemplate(template);
@@ -189,6 +213,24 @@ namespace OctogenarianVIP.Tests
             Assert.True(near.Health < 100, "the thrown projectile hit the nearest player");
             enemy.Update(fixture.NextFrame(), level.LevelViewBounds, level);
             Assert.Equal(enemy.THROW_COOLDOWN_CONST, enemy.throwCooldown);
+        }
+
+        [Fact]
+        public void AProjectileAPlayerIsTouchingMissesGrannyAndEachColliderIsListedOnce()
+        {
+            Level level = TwoPlayers(300, 1000, 300);
+            Player shield = level.PlayerList[0], away = level.PlayerList[1];
+            Projectile projectile = new Projectile(fixture.Game, shield, level, new Vector2(320, 560), 40, 0,
+                fixture.Game.EnemyTemplates["Basic"].projectile);
+            level.AddEnemyProjectile(projectile);
+
+            fixture.Run(level, 1);
+            Assert.True(shield.Health < 100, "the projectile hit the player touching it");
+            Assert.Equal(200, level.granny.Health);
+
+            Dictionary<Collideable, Collideable> collisions = Helper.findCollisions(
+                new List<Collideable> { projectile }, new List<Collideable> { shield, level.granny, away });
+            Assert.Same(level.granny, Assert.Single(collisions).Value);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using Microsoft.Xna.Framework;
 using OctogenarianVIP;
@@ -45,6 +46,27 @@ namespace OctogenarianVIP.Tests
                 Assert.Equal(titles[i], game.LoadLevel(i).title);
             }
             Assert.Throws<ArgumentOutOfRangeException>(() => game.LoadLevel(titles.Length));
+
+            // An enemy that leaves out fields gets the base stats, not the enemy before it.
+            string path = Path.Combine(AppContext.BaseDirectory, "Content", "Stats", "Enemy.xml");
+            string shipped = File.ReadAllText(path);
+            try
+            {
+                File.WriteAllText(path, "<enemylist><enemy name=\"Full\"><projectile>Pebble</projectile></enemy>"
+                    + "<enemy name=\"Sparse\"><health>5</health></enemy></enemylist>");
+                typeof(OctogenarianVIPGame).GetMethod("LoadEnemyTemplates", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(game, null);
+                Assert.Equal(basic.projectile, game.EnemyTemplates["Full"].projectile);
+                Assert.Equal(new EnemyTemplate("Sparse", 5, 0, 1, -1, 1, 1, "", new ProjectileTemplate(),
+                    new SpriteTemplate(), new SpriteTemplate(), new SpriteTemplate(), new SpriteTemplate(),
+                    new SpriteTemplate()), game.EnemyTemplates["Sparse"]);
+            }
+            finally
+            {
+                File.WriteAllText(path, shipped);
+                game.EnemyTemplates.Remove("Full");
+                game.EnemyTemplates.Remove("Sparse");
+            }
         }
 
         [Fact]
