@@ -52,7 +52,6 @@ namespace OctogenarianVIP
         private bool oldFlip;
 
         // General properties.
-        protected Level g;
         protected Collideable owner;
         protected string name;
         protected float moveSpeed;
@@ -112,7 +111,7 @@ namespace OctogenarianVIP
             : base(game)
         {
             this.owner = owner;
-            this.g = level;
+            this.level = level;
             this.position = position;
 
             // Load in projectile properties.
@@ -246,9 +245,9 @@ namespace OctogenarianVIP
             bool oob = false;
             
             // Any part of the bounds outside the level counts as out, not only the centre.
-            if (this.position.X < this.g.LevelBounds.Left || this.position.X + this.Bounds.Width 
-                > this.g.LevelBounds.Right || this.position.Y + this.Bounds.Height > this.g.LevelBounds.Bottom
-                || this.position.Y < this.g.LevelBounds.Top)
+            if (this.position.X < this.level.LevelBounds.Left || this.position.X + this.Bounds.Width 
+                > this.level.LevelBounds.Right || this.position.Y + this.Bounds.Height > this.level.LevelBounds.Bottom
+                || this.position.Y < this.level.LevelBounds.Top)
             {
                 oob = true;
             }
@@ -263,24 +262,24 @@ namespace OctogenarianVIP
             int left, right , top, bottom;
                         // Done for optimization, only examine the nearby tiles.
             left = (int)Math.Floor((float)(Bounds.Left + 
-                this.g.LevelViewBounds.Left) / (float)Tile.Width) - 1;
+                this.level.LevelViewBounds.Left) / Tile.Width) - 1;
             right = (int)Math.Ceiling((float)(Bounds.Right + 
-                this.g.LevelViewBounds.Left) / (float)Tile.Width) + 1;
+                this.level.LevelViewBounds.Left) / Tile.Width) + 1;
             top = (int)Math.Floor((float)(Bounds.Top + 
-                this.g.LevelViewBounds.Top) / (float)Tile.Height) - 1;
+                this.level.LevelViewBounds.Top) / Tile.Height) - 1;
             bottom = (int)Math.Ceiling((float)(Bounds.Bottom + 
-                this.g.LevelViewBounds.Top) / (float)Tile.Height) + 1;
+                this.level.LevelViewBounds.Top) / Tile.Height) + 1;
 
             // For each potentially colliding tile...
             for (int y = top; y <= bottom; ++y)
             {
                 for (int x = left; x <= right; ++x)
                 {
-                    TileCollision tCol = this.g.GetCollision(x, y);
+                    TileCollision tCol = this.level.GetCollision(x, y);
                     if (tCol != TileCollision.Passable)
                     {
                         // Determine if collision occurs.
-                        Rectangle tileBounds = g.GetTileBounds(x, y);
+                        Rectangle tileBounds = level.GetTileBounds(x, y);
                         if (this.Bounds.Intersects(tileBounds))
                         {
                             // If we are intersecting what we just collided with, then break collision, reset
@@ -293,7 +292,7 @@ namespace OctogenarianVIP
                             }
                         }
                     }
-                    this.UpdateBounds(this.g.LevelViewBounds);
+                    this.UpdateBounds(this.level.LevelViewBounds);
                 }
             }
         }
@@ -317,7 +316,7 @@ namespace OctogenarianVIP
             // With no horizontal direction the last facing is kept instead of snapping back to the
             // right.
             bool flip = this.direction.X < 0 ||
-                (direction.X == 0 && oldFlip) ? true : false;
+                (direction.X == 0 && oldFlip);
 
             // Call current animation.
             currAnim.Update(gameTime, position.X, position.Y, screenRect, flip);
