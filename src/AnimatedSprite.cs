@@ -20,7 +20,7 @@ namespace OctogenarianVIP
         /// <summary>
         /// Seconds per frame, so 0.08 is about 12.5 frames a second.
         /// </summary>
-        private float fFrameRate = .08f;
+        private float fFrameLength = .08f;
 
         private int iFrameWidth = 32;
         private int iFrameHeight = 32;
@@ -33,8 +33,8 @@ namespace OctogenarianVIP
         private int iCurrentFrame;
 
         private bool bAnimating = true;
-        private float iScreenX;
-        private float iScreenY;
+        private float fScreenX;
+        private float fScreenY;
 
 
         private Rectangle srcRectangle = new Rectangle();
@@ -60,10 +60,10 @@ namespace OctogenarianVIP
             this.iFrameWidth = FrameWidth;
             this.iFrameHeight = FrameHeight;
             this.iFrameCount = FrameCount;
-            this.iScreenX = xPos;
-            this.iScreenY = yPos;
+            this.fScreenX = xPos;
+            this.fScreenY = yPos;
 
-            this.drawRectangle = new Rectangle((int)Math.Round(this.iScreenX), (int)Math.Round(this.iScreenY), this.iFrameWidth, this.iFrameHeight);
+            this.drawRectangle = new Rectangle((int)Math.Round(this.fScreenX), (int)Math.Round(this.fScreenY), this.iFrameWidth, this.iFrameHeight);
             srcRectangle = new Rectangle(iFrameOffsetX + iFrameWidth * iCurrentFrame, iFrameOffsetY, iFrameWidth, iFrameHeight);
         }
         #endregion
@@ -99,10 +99,10 @@ namespace OctogenarianVIP
         /// </summary>
         public float FrameLength
         {
-            get { return fFrameRate; }
+            get { return fFrameLength; }
             // Negative lengths become 0, which advances a frame on every update with nonzero
             // elapsed time.
-            set { fFrameRate = (float)Math.Max(value, 0.0f); }
+            set { fFrameLength = (float)Math.Max(value, 0.0f); }
         }
 
         /// <summary>
@@ -146,15 +146,15 @@ namespace OctogenarianVIP
 
                 // The frame advances at most once per update and leftover time is discarded. A 0.2
                 // s hitch at 0.08 s per frame still moves only one frame.
-                if (fElapsed > fFrameRate)
+                if (fElapsed > fFrameLength)
                 {
                     // Wraps after the last frame. With 16 frames, 15 goes back to 0. With one
                     // frame it stays at 0.
                     iCurrentFrame = ++iCurrentFrame % iFrameCount;
                     fElapsed = 0.0f;
                 }
-                this.iScreenX = xPos;
-                this.iScreenY = yPos;
+                this.fScreenX = xPos;
+                this.fScreenY = yPos;
                 UpdateDrawRectOffset(screenArea);
                 srcRectangle.X = iFrameOffsetX + iFrameWidth * iCurrentFrame;
                 srcRectangle.Y = iFrameOffsetY;
@@ -164,7 +164,7 @@ namespace OctogenarianVIP
         public void Update(GameTime gameTime, Rectangle screenArea)
         {
             // Reuses the stored position and flip.
-            this.Update(gameTime, this.iScreenX, this.iScreenY, screenArea, this.flipGraphic);
+            this.Update(gameTime, this.fScreenX, this.fScreenY, screenArea, this.flipGraphic);
         }
 
         public void Update(GameTime gameTime, float xPos, float yPos, Rectangle screenArea)
@@ -176,14 +176,14 @@ namespace OctogenarianVIP
         {
             // Turns the world position into a screen position. Example: world X 1200 with the
             // screen area at X 1000 draws at 200, truncated toward zero.
-            this.drawRectangle.X = (int)(this.iScreenX - screenArea.X);
-            this.drawRectangle.Y = (int)(this.iScreenY - screenArea.Y);
+            this.drawRectangle.X = (int)(this.fScreenX - screenArea.X);
+            this.drawRectangle.Y = (int)(this.fScreenY - screenArea.Y);
         }
 
         public void UpdateDrawRectOffset(Vector2 Position, Rectangle screenArea)
         {
-            this.iScreenX = Position.X;
-            this.iScreenY = Position.Y;
+            this.fScreenX = Position.X;
+            this.fScreenY = Position.Y;
             UpdateDrawRectOffset(screenArea);
         }
 

@@ -504,20 +504,20 @@ namespace OctogenarianVIP
                 // Counts down per drawn frame. The title therefore disappears after about three
                 // seconds of drawing, not of updating.
                 introTextTimer = introTextTimer.Subtract(gameTime.ElapsedGameTime);
-                Vector2 titlePos = titleFont.MeasureString(title);
-                Vector2 titlePostition = (viewportSize - titlePos) / 2;
+                Vector2 titleSize = titleFont.MeasureString(title);
+                Vector2 titlePosition = (viewportSize - titleSize) / 2;
                 // Centred horizontally only; the Y position is fixed near the top of the screen.
-                titlePostition.Y = 50f;
+                titlePosition.Y = 50f;
 
-                spriteBatch.DrawString(titleFont, title, titlePostition, Color.Red);
+                spriteBatch.DrawString(titleFont, title, titlePosition, Color.Red);
             }
 
             if (decisionPoint) // If level has reached decision point, draw text that says you won or lose
             {
-                Vector2 decisionStringPos = decisionFont.MeasureString(decisionText);
-                Vector2 decisionStringPostition = (viewportSize - decisionStringPos) / 2;
-                decisionStringPostition.Y = 50f;
-                spriteBatch.DrawString(decisionFont, decisionText, decisionStringPostition, Color.Red);
+                Vector2 decisionStringSize = decisionFont.MeasureString(decisionText);
+                Vector2 decisionStringPosition = (viewportSize - decisionStringSize) / 2;
+                decisionStringPosition.Y = 50f;
+                spriteBatch.DrawString(decisionFont, decisionText, decisionStringPosition, Color.Red);
             }
 
             // Toggled by toggleHud. It is also skipped in cut scenes, where HUD is null.

@@ -51,13 +51,12 @@ namespace OctogenarianVIP
         /// </summary>
         public MessageBoxScreen(string message, bool includeUsageText)
         {
-            string yPrompt = "";
             // The usage line is appended after a newline, so it is measured and centred as part of
             // the message.
-            yPrompt = "\n(Press A to confirm or B to cancel)";
+            string usageText = "\n(Press A to confirm or B to cancel)";
             if (includeUsageText)
             {
-                this.message = message + yPrompt;
+                this.message = message + usageText;
             }
             else
             {

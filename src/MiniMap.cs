@@ -128,12 +128,12 @@ namespace OctogenarianVIP
             spriteBatch.Draw(textureBlank, minimapBounds, COLOR_BG);
 
             //draw in all the colors
-            for(int col = 0; col < tileGrid.GetLength(1); col++)
+            for(int row = 0; row < tileGrid.GetLength(1); row++)
             {
-                for (int row = 0; row < tileGrid.GetLength(0); row++)
+                for (int col = 0; col < tileGrid.GetLength(0); col++)
                 {
                     spriteBatch.Draw(textureBlank,
-                        tileDrawGrid[row, col], colorDrawGrid[row, col]);
+                        tileDrawGrid[col, row], colorDrawGrid[col, row]);
                 }
             }
 

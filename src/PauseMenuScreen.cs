@@ -41,15 +41,15 @@ namespace OctogenarianVIP
         /// <summary>
         /// Event handler for when the WTFIsGoingOn menu entry is selected.
         /// </summary>
-        void WTFIsGoingOnSelected(object sender, PlayerIndexEventArgs piea)
+        void WTFIsGoingOnSelected(object sender, PlayerIndexEventArgs e)
         {
-            ScreenManager.AddScreen(new InstructionsScreen(), piea.PlayerIndex);
+            ScreenManager.AddScreen(new InstructionsScreen(), e.PlayerIndex);
         }
 
         /// <summary>
         /// Event handler for when the Restart Level menu entry is selected.
         /// </summary>
-        void RestartLevelMenuEntrySelected(object sender, PlayerIndexEventArgs piea)
+        void RestartLevelMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             const string message = "Are you sure you want to restart this level?";
 
