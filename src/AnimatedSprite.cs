@@ -102,7 +102,7 @@ namespace OctogenarianVIP
             get { return fFrameLength; }
             // Negative lengths become 0, which advances a frame on every update with nonzero
             // elapsed time.
-            set { fFrameLength = (float)Math.Max(value, 0.0f); }
+            set { fFrameLength = Math.Max(value, 0.0f); }
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace OctogenarianVIP
                 this.cutSceneLevel = ((OctogenarianVIPGame)ScreenManager.Game).LoadLevel("level_00");
                 // Set explicitly so Player.Update skips input on the reloaded level.
                 this.cutSceneLevel.IsCutScene = true;
-                this.timeToPlay = new TimeSpan(0, 0, 0, 0, (int)this.TIME_TO_PLAY_DEFAULT.TotalMilliseconds);
+                this.timeToPlay = this.TIME_TO_PLAY_DEFAULT;
 
             }
         }

@@ -67,7 +67,7 @@ namespace OctogenarianVIP
                 this.spriteBatch = Game.Services.GetService(typeof(SpriteBatch)) as SpriteBatch;
                 // The title-safe area keeps the text clear of screen edges that a television may
                 // cut off.
-                Rectangle titleSafeArea = this.Game.GraphicsDevice.Viewport.TitleSafeArea;;
+                Rectangle titleSafeArea = this.Game.GraphicsDevice.Viewport.TitleSafeArea;
                 Vector2 textSize = grannyFont.MeasureString(grannyText);
 
                 textDrawLocation = new Vector2(titleSafeArea.Left, titleSafeArea.Bottom - textSize.Y );

@@ -33,12 +33,12 @@ namespace OctogenarianVIP
                 width = Math.Max((int)(bounds.Width / 15f), 300);
                 // For example, a 3000 by 600 level gives a width of 300 and a height of
                 // 300*600/3000 = 60.
-                height = (int)(width * level.LevelBounds.Height / level.LevelBounds.Width);
+                height = width * level.LevelBounds.Height / level.LevelBounds.Width;
             }
             else
             {
                 height = Math.Max((int)(bounds.Height / 15f), 300);
-                width = (int)(height * level.LevelBounds.Width / level.LevelBounds.Height);
+                width = height * level.LevelBounds.Width / level.LevelBounds.Height;
             }
 
             // The minimap is anchored to the bottom-right corner of the title-safe area.

@@ -17,8 +17,7 @@ namespace OctogenarianVIP
             // precision.
             double deltaX = p2.X - p1.X;
             double deltaY = p2.Y - p1.Y;
-            double distance = Math.Sqrt(Math.Pow(deltaX, 2) + Math.Pow(deltaY, 2));
-            return distance;
+            return Math.Sqrt(Math.Pow(deltaX, 2) + Math.Pow(deltaY, 2));
         }
         /// <summary>
         /// Returns min when number is below it, max when above; min is assumed not greater than
@@ -131,7 +130,7 @@ namespace OctogenarianVIP
             // Width is divided as float so odd widths keep the half pixel, e.g. X 0 and width 5
             // give 2.5.
             return new Vector2(rect.X + rect.Width / 2f,
-            (float)rect.Bottom);
+            rect.Bottom);
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace OctogenarianVIP
             get { return tileGrid.GetLength(1); }
         }
 
-        public Microsoft.Xna.Framework.Rectangle LevelViewBounds
+        public Rectangle LevelViewBounds
         {
             get { return levelViewBounds; }
         }
@@ -541,7 +541,7 @@ namespace OctogenarianVIP
                 // Update Background Music
                 if (!IsCutScene)
                 {
-                    ((OctogenarianVIPGame)(this.Game)).musicManager.playGameplaySong(SongType.Gameplay);
+                    game.musicManager.playGameplaySong(SongType.Gameplay);
                 }
 
                               
@@ -921,7 +921,7 @@ namespace OctogenarianVIP
                         winningDuh = true;
                         decisionPoint = true;    // Decision point comes here when level ends
                         decisionText = TEXT_WINNING;
-                        ((OctogenarianVIPGame)(this.Game)).musicManager.playGameplaySong(SongType.Winning);
+                        game.musicManager.playGameplaySong(SongType.Winning);
                     }
                     else if (!arePlayersAlive || !granny.isAlive) // If players or granny are dead, level ends and you lose
                     {
@@ -940,7 +940,7 @@ namespace OctogenarianVIP
                         {
                             decisionText = TEXT_LOSING;
                         }
-                        ((OctogenarianVIPGame)(this.Game)).musicManager.playGameplaySong(SongType.Losing);
+                        game.musicManager.playGameplaySong(SongType.Losing);
                     }
 
                     if (HUD != null)
@@ -972,9 +972,9 @@ namespace OctogenarianVIP
         private void moveScreen(GameTime gameTime, int horizontalDir, int verticalDir, float horizontalSpeed, float verticalSpeed)
         {
             // Use MathHelper Clamp to ensure verticalDir and horizontalDir are either -1, 0 or 1
-            horizontalDir = (int)MathHelper.Clamp((float)horizontalDir, -1, 1);
+            horizontalDir = MathHelper.Clamp(horizontalDir, -1, 1);
             // Any larger value is reduced to one step, so only the sign of the direction matters.
-            verticalDir = (int)MathHelper.Clamp((float)verticalDir, -1, 1);
+            verticalDir = MathHelper.Clamp(verticalDir, -1, 1);
 
             int popupSpeed;
 

@@ -109,7 +109,7 @@ namespace OctogenarianVIP
                                 //player cancelled, do nothing
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                         }
                     };

@@ -209,7 +209,7 @@ namespace OctogenarianVIP
                     break;
                 }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     //either the array is not valid or you couldn't get the gamer.
                     //in either case the correct action is to ignore and keep going throught the loop
@@ -259,7 +259,7 @@ namespace OctogenarianVIP
                     endTrial = true;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 //no propper guide object, no trial mode monitor
             }
@@ -316,7 +316,7 @@ namespace OctogenarianVIP
         {
             //establishing the level file path
             String levelName = levelList[levelIndex];
-            String filePath = DIR_LEVELS + "" + levelName + ".xml";
+            String filePath = DIR_LEVELS + levelName + ".xml";
 
             // Load the level.
             using (Stream fileStream = TitleContainer.OpenStream(filePath))
@@ -332,7 +332,7 @@ namespace OctogenarianVIP
         }
         internal Level LoadLevel(String levelName, bool isCutScene)
         {
-            String filePath = DIR_LEVELS + "" + levelName + ".xml";
+            String filePath = DIR_LEVELS + levelName + ".xml";
 
             // Load the level.
             using (Stream fileStream = TitleContainer.OpenStream(filePath))
@@ -591,7 +591,7 @@ namespace OctogenarianVIP
                                                         break;
                                                     case "projectile":
                                                         enemyReader.Read();
-                                                        String projectileName = enemyReader.Value + "";
+                                                        String projectileName = enemyReader.Value;
                                                         // An unknown projectile name sets projectile to
                                                         // null, because TryGetValue assigns default on a
                                                         // miss.

@@ -82,7 +82,7 @@ namespace OctogenarianVIP
                 {
                     readyUped[i] = false;
                     readyStatuses[i] = INPUT_CONNECT;
-                    readyPlayers.Remove((PlayerIndex)i);
+                    readyPlayers.Remove(index);
                 }
                 else if (readyUped[i])
                 {
@@ -93,7 +93,7 @@ namespace OctogenarianVIP
                     {
                         readyUped[i] = false;
                         readyStatuses[i] = INPUT_PRESS_KEY;
-                        readyPlayers.Remove(((PlayerIndex)i));
+                        readyPlayers.Remove(index);
                         readyUping = true;
                     }
 
@@ -102,7 +102,7 @@ namespace OctogenarianVIP
                 {
                     readyUped[i] = true;
                     readyStatuses[i] = INPUT_READY;
-                    readyPlayers.Add((PlayerIndex)i);
+                    readyPlayers.Add(index);
 
                 }
                 else
@@ -111,7 +111,7 @@ namespace OctogenarianVIP
                     // frame; Remove does nothing if they are not in the list.
                     readyUped[i] = false;
                     readyStatuses[i] = INPUT_PRESS_KEY;
-                    readyPlayers.Remove(((PlayerIndex)i));
+                    readyPlayers.Remove(index);
                 }
 
                 if (readyUped[i])
@@ -136,7 +136,7 @@ namespace OctogenarianVIP
             // Start needs at least one ready player; the list is handed to the game by reference.
             if (allReady && readyPlayers.Count > 0)
             {
-                OctogenarianVIPGame game = ((OctogenarianVIPGame)ScreenManager.Game);
+                OctogenarianVIPGame game = (OctogenarianVIPGame)ScreenManager.Game;
                 game.PlayerIndexList = readyPlayers;
                 bool hasXBoxLive = true;
                 SignedInGamer instanceOfSignedInGamer;
@@ -191,7 +191,7 @@ namespace OctogenarianVIP
             Vector2 subTitleSize = connectFont.MeasureString(INPUT_CONNECT);
 
             spriteBatch.Begin();
-            spriteBatch.DrawString(titleFont, INPUT_START, titlePosition, Color.Red);;
+            spriteBatch.DrawString(titleFont, INPUT_START, titlePosition, Color.Red);
 
             for (int i = 0; i < textPositions.Length; i++)
             {

@@ -459,8 +459,7 @@ namespace OctogenarianVIP
             // that time, so at most one hit lands per INVULNERABLE_TIME.
             if (recoverTimer.Ticks <= 0)
             {
-                recoverTimer = new TimeSpan(0, 0, 0, 0,
-                    (int)INVULNERABLE_TIME.TotalMilliseconds);
+                recoverTimer = INVULNERABLE_TIME;
                 damage(attackPower);
             }
         }
