@@ -346,7 +346,7 @@ namespace OctogenarianVIP
         /// </summary>
         private void LoadLevelList()
         {
-            using (Stream fileStream = TitleContainer.OpenStream("Content\\Levels\\" + "LEVEL_LIST.xml"))
+            using (Stream fileStream = TitleContainer.OpenStream(DIR_LEVELS + "LEVEL_LIST.xml"))
                 using (XmlReader levelReader = XmlReader.Create(fileStream))
                 {
                     while (levelReader.Read())
@@ -391,7 +391,7 @@ namespace OctogenarianVIP
             float speed = Primate.DEFAULT_SPEED;
             int maxspeed = 1;
             int jumppower = -32;
-            using (Stream fileStream = TitleContainer.OpenStream("Content\\Stats\\" + "Player.xml"))
+            using (Stream fileStream = TitleContainer.OpenStream(DIR_STATS + "Player.xml"))
                 using (XmlReader statReader = XmlReader.Create(fileStream))
                 {
                     while (statReader.Read())
@@ -454,7 +454,7 @@ namespace OctogenarianVIP
             float speed = Primate.DEFAULT_SPEED;
             int maxspeed = 1;
             int jumppower = -32;
-            using (Stream fileStream = TitleContainer.OpenStream("Content\\Stats\\" + "Granny.xml"))
+            using (Stream fileStream = TitleContainer.OpenStream(DIR_STATS + "Granny.xml"))
                 using (XmlReader statReader = XmlReader.Create(fileStream))
                 {
                     while (statReader.Read())
@@ -524,7 +524,7 @@ namespace OctogenarianVIP
             SpriteTemplate runSprite = new SpriteTemplate();
             SpriteTemplate jumpSprite = new SpriteTemplate();
 
-            using (Stream fileStream = TitleContainer.OpenStream("Content\\Stats\\" + "Enemy.xml"))
+            using (Stream fileStream = TitleContainer.OpenStream(DIR_STATS + "Enemy.xml"))
                 using (XmlReader statReader = XmlReader.Create(fileStream))
                 {
                     while (statReader.Read())
@@ -665,7 +665,7 @@ namespace OctogenarianVIP
             //reading hit sprite
             SpriteTemplate hitSprite = new SpriteTemplate();
 
-            using (Stream fileStream = TitleContainer.OpenStream("Content\\Stats\\" + "Projectile.xml"))
+            using (Stream fileStream = TitleContainer.OpenStream(DIR_STATS + "Projectile.xml"))
                 using (XmlReader statReader = XmlReader.Create(fileStream))
                 {
                     while (statReader.Read())
